@@ -35,10 +35,12 @@ namespace UnityEngine
             frame++;
             now = frame / 60.0;
             Input.NextFrame();
-            foreach (var b in Running(false)) { b.started = true; Send(b, "Start"); }
+            // A script that a Start creates starts in the same frame.
+            for (var waiting = Running(false).ToList(); waiting.Count > 0; waiting = Running(false).ToList())
+                foreach (var b in waiting) { b.started = true; Send(b, "Start"); }
             // Physics steps every 0.02 s: step n is due once frame / 60 >= n * 0.02.
             while ((steps + 1) * 6 <= frame * 5) { steps++; Physics2D.Step(); }
-            foreach (var b in Running(true)) if (b.enabled && b.gameObject.activeInHierarchy) Send(b, "Update");
+            foreach (var b in Running(true)) Send(b, "Update");
             foreach (var call in invokes.Where(c => c.due <= now).OrderBy(c => c.due).ToList())
                 if (invokes.Remove(call)) Send(call.target, call.method);
             foreach (var r in routines.Where(r => r.wake <= now).ToList()) { routines.Remove(r); Resume(r.owner, r.routine); }
@@ -59,8 +61,9 @@ namespace UnityEngine
             Cursor.visible = true;
         }
 
-        internal static List<MonoBehaviour> Running(bool started) => objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-            .OfType<MonoBehaviour>().Where(b => b.enabled && b.awoken && b.started == started).ToList();
+        // The scripts that run now, checked again as each is reached: an earlier one may have turned it off.
+        internal static IEnumerable<MonoBehaviour> Running(bool started) => objects.SelectMany(g => g.components).OfType<MonoBehaviour>()
+            .Where(b => b.awoken && b.started == started).ToList().Where(b => b.enabled && b.gameObject.activeInHierarchy);
 
         internal static void Send(MonoBehaviour target, string message, params object[] args)
         {

@@ -43,7 +43,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (var b in Engine.Running(true)) if (b.enabled && b.gameObject.activeInHierarchy) Engine.Send(b, "FixedUpdate");
+            foreach (var b in Engine.Running(true)) Engine.Send(b, "FixedUpdate");
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 body.velocity.y -= 9.81f * body.gravityScale * Time.fixedDeltaTime;
