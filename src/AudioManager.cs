@@ -70,9 +70,8 @@ public class AudioManager : MonoBehaviour
                     sound.source.outputAudioMixerGroup = musicGroup;
                     break;
 
-                // The split above matches "Weapon", but this case matches "Weapons". A sound with
-                // any other type keeps the default output and skips these mixer groups.
-                case "Weapons":
+                // A sound with any other type keeps the default output and skips these mixer groups.
+                case "Weapon":
                     sound.source.outputAudioMixerGroup = weaponsGroup;
                     break;
             }

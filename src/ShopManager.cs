@@ -21,7 +21,7 @@ public class ShopManager : MonoBehaviour
     public void OpenShop()
     {
         //random start text
-        speech.text = thingsToSayBefore[Random.Range(0, thingsToSayBefore.Length - 1)];
+        speech.text = thingsToSayBefore[Random.Range(0, thingsToSayBefore.Length)];
         ChangeShopItems();
     }
 
@@ -35,7 +35,7 @@ public class ShopManager : MonoBehaviour
             statManager.ChangeCoin(-colliderButton.fullCost);
 
             //random saying for successful purchase
-            speech.text = thingsToSayAfter[Random.Range(0, thingsToSayAfter.Length - 1)];
+            speech.text = thingsToSayAfter[Random.Range(0, thingsToSayAfter.Length)];
 
             //checks which gun to apply upgrade to
             GameObject currentOwnedGun = null;

@@ -69,6 +69,8 @@ public class GameTests
         Assert.True(Shown("OptionsCanvas") && !Shown("MainCanvas"));
         Game.Run("ui WeaponsVolume -20");
         Assert.True(Scenes.mixer.GetFloat("WeaponsVolume", out float volume) && volume == -20);
+        var shot = Object.FindObjectOfType<AudioManager>().weapons.Single().source.outputAudioMixerGroup;
+        Assert.True(shot.name == "Weapons" && shot.audioMixer == Scenes.mixer);
         Game.Run("ui Back");
         Assert.True(Shown("MainCanvas") && !Shown("OptionsCanvas"));
         Game.Run("ui Play");
