@@ -28,7 +28,7 @@ public static class Scenes
         Physics2D.IgnoreLayerCollision(GunLayer, DeleterLayer);
         mixer = new AudioMixer { name = "MainMixer" };
         foreach (var (name, build) in new (string, Action)[] { ("MainMenu", MainMenu), ("SampleScene", SampleScene), ("Samples", Samples) })
-            SceneManager.Register(name, () => { controls.Clear(); build(); });
+            SceneManager.Register(name, () => { controls.Clear(); typing = null; build(); });
     }
 
     static void MainMenu()
