@@ -36,8 +36,11 @@ namespace UnityEngine
             now = frame / 60.0;
             Input.NextFrame();
             // A script that a Start creates starts in the same frame.
-            for (var waiting = Running(false).ToList(); waiting.Count > 0; waiting = Running(false).ToList())
-                foreach (var b in waiting) { b.started = true; Send(b, "Start"); }
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (var b in Running(false)) { more = true; b.started = true; Send(b, "Start"); }
+            }
             // Physics steps every 0.02 s: step n is due once frame / 60 >= n * 0.02.
             while ((steps + 1) * 6 <= frame * 5) { steps++; Physics2D.Step(); }
             foreach (var b in Running(true)) Send(b, "Update");
