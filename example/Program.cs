@@ -1,7 +1,6 @@
 // The host's part of the game: loads the first scene, then reads the player's input as commands on standard
 // input and prints what the screen shows.
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Text;
 using TMPro;
@@ -48,11 +47,11 @@ public static class Game
         switch (words[0])
         {
             case "wait":
-                for (int i = (int)Math.Round(Number(rest) * 60); i > 0 && !quit; i--) Engine.Frame();
+                for (int i = (int)Math.Round(Scenes.Number(rest) * 60); i > 0 && !quit; i--) Engine.Frame();
                 return;
             case "mouse":
                 var xy = rest.Split(' ');
-                Input.mousePosition = new Vector3(Number(xy[0]), Number(xy[1]), 0);
+                Input.mousePosition = new Vector3(Scenes.Number(xy[0]), Scenes.Number(xy[1]), 0);
                 break;
             case "down":
             case "up":
@@ -69,7 +68,7 @@ public static class Game
                 Input.SetKey(key, false);
                 break;
             case "scroll":
-                Input.mouseScrollDelta = new Vector2(0, Number(rest));
+                Input.mouseScrollDelta = new Vector2(0, Scenes.Number(rest));
                 break;
             case "ui":
                 Press(rest.Split(' ', 2));
@@ -124,7 +123,7 @@ public static class Game
         screen.Append($"  Cursor: {(Cursor.visible ? "shown" : "hidden")}\n");
         Line(screen, "Playing", Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).Select(a => a.clip.name));
         Line(screen, "Mixer", new[] { "MainVolume", "MusicVolume", "WeaponsVolume" }
-            .Where(n => Scenes.mixer.GetFloat(n, out _)).Select(n => { Scenes.mixer.GetFloat(n, out float v); return $"{n}={v}"; }));
+            .Select(n => Scenes.mixer.GetFloat(n, out float v) ? $"{n}={v}" : null).Where(n => n != null));
         return screen.ToString();
     }
 
@@ -133,6 +132,4 @@ public static class Game
         string joined = string.Join(" ", items);
         if (joined != "") screen.Append($"  {label}: {joined}\n");
     }
-
-    static float Number(string value) => float.Parse(value, CultureInfo.InvariantCulture);
 }

@@ -208,7 +208,7 @@ public static class Scenes
 
     static Sprite Art(string name) => new Sprite { name = name };
 
-    static float Number(string value) => float.Parse(value, CultureInfo.InvariantCulture);
+    public static float Number(string value) => float.Parse(value, CultureInfo.InvariantCulture);
 
     static void Control(GameObject control, Action<string> use) => controls[control.name] = (control, use);
 

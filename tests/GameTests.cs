@@ -206,7 +206,7 @@ public class GameTests
     {
         Play(1, 0, 0);
         WaitUntil(() => Stats.healthCount == 0);
-        Assert.Equal("Score: 0", GameObject.Find("ScoreText").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("Score: 0", Text("ScoreText"));
         Assert.True(!Shown("Gun") && !Shown("HUD") && Cursor.visible);
         Game.Run("ui MainMenu");
         Game.Run("wait 0.1");
