@@ -118,6 +118,10 @@ public class Drops : MonoBehaviour
         //enables collision for pickup area
         GetComponent<CircleCollider2D>().enabled = true;
     }
+    private void OnDestroy()
+    {
+        statManager.roundOver.RemoveListener(Collect);
+    }
     private void Collect()
     {
         StartCoroutine(WaitForPickup());

@@ -108,6 +108,7 @@ namespace UnityEngine
         {
             foreach (var o in Tree(g).ToList())
             {
+                foreach (var b in o.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList()) Send(b, "OnDestroy");
                 o.destroyed = true;
                 o.components.ForEach(c => c.destroyed = true);
                 objects.Remove(o);
