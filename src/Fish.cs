@@ -97,13 +97,10 @@ public class Fish : MonoBehaviour
             Die(false);
         }
     }
-    /// <summary>
-    /// x tells a player hit apart from other damage, and y is the amount of damage.
-    /// </summary>
-    public void Damage(bool x, float y)
+    public void Damage(bool byPlayer, float amount)
     {
         //reacts to damage
-        if (x)
+        if (byPlayer)
         {
             //red colouring
             Instantiate(statManager.bloodParticles, transform.position, transform.rotation);
@@ -113,7 +110,7 @@ public class Fish : MonoBehaviour
         //if full health healthbar is turned on
         if (health == maxHealth)
         {
-            if (health - y > 0)
+            if (health - amount > 0)
             {
                 healthBarInstance = Instantiate(healthBar);
                 healthBarInstance.transform.SetParent(GameObject.Find("HealthBars").transform);
@@ -121,26 +118,26 @@ public class Fish : MonoBehaviour
                 healthBarFill = healthBarInstance.transform.Find("HealthBar").gameObject;
             }
         }
-            health -= y;
+            health -= amount;
         //health bar end
 
         if (health <= 0)
         {
-            Die(x);
+            Die(byPlayer);
         }
     }
 
     /// <summary>
-    /// x is true when the player killed the fish. Escaping without a kill costs the player one
+    /// byPlayer is true when the player killed the fish. Escaping without a kill costs the player one
     /// health, unless the fish is a HeartFish.
     /// </summary>
-    public void Die(bool x)
+    public void Die(bool byPlayer)
     {
         //opposite as if died
 
         if (!fishSpawner.menu)
         {
-            if (!x)
+            if (!byPlayer)
             {
                 if (type != "HeartFish")
                 {
@@ -150,7 +147,7 @@ public class Fish : MonoBehaviour
 
             if (drop != null)
             {
-                if (x)
+                if (byPlayer)
                 {
                     dropCount = Random.Range(1, maxDropCount + 1);
                     for (int i = 0; i < dropCount; i++)
