@@ -129,13 +129,13 @@ public class StatManager : MonoBehaviour
         RoundStart();
     }
 
-    public void ChangeHealth(int x)
+    public void ChangeHealth(int amount)
     {
-        // Health is capped only at the top and may go below zero. With max 3 and health 2, x = 2
+        // Health is capped only at the top and may go below zero. With max 3 and health 2, amount = 2
         // gives 3.
-        if (healthCount + x <= maxHealthCount)
+        if (healthCount + amount <= maxHealthCount)
         {
-            healthCount += x;
+            healthCount += amount;
         }
         else
         {
@@ -159,7 +159,7 @@ public class StatManager : MonoBehaviour
             else { hearts[i, 1].SetActive(false); }
         }
 
-        if (x > 0)
+        if (amount > 0)
         {
             // This animates the highest filled heart, which is the top slot when the gain was
             // capped.
@@ -179,9 +179,9 @@ public class StatManager : MonoBehaviour
             GameOverMenu.transform.Find("ScoreText").gameObject.GetComponent<TextMeshProUGUI>().text = $"Score: {score}";
         }
     }
-    public void ChangeCoin(int x)
+    public void ChangeCoin(int amount)
     {
-        coinCount += x;
+        coinCount += amount;
 
         //update coin UI text
         coinTextHUD.text = coinCount.ToString();
@@ -206,8 +206,8 @@ public class StatManager : MonoBehaviour
         SceneManager.LoadScene("MainMenu");
     }
 
-    public void ChangeScore(int x)
+    public void ChangeScore(int amount)
     {
-        score += x;
+        score += amount;
     }
 }
