@@ -153,12 +153,12 @@ public class GunSystems : MonoBehaviour
     /// Besides adding the gun, this adds the gun's upgrades to the shop pool. An index outside
     /// gunList only logs a message.
     /// </summary>
-    void AddGun(int x)
+    void AddGun(int index)
     {
         //Adds gun
-        if (gunList.Length > x)
+        if (gunList.Length > index)
         {
-            var namedGun = Instantiate(gunList[x]);
+            var namedGun = Instantiate(gunList[index]);
             namedGun.transform.SetParent(gameObject.transform);
             System.Array.Resize(ref ownedGuns, ownedGuns.Length + 1);
             ownedGuns[ownedGuns.Length - 1] = namedGun;
@@ -172,26 +172,26 @@ public class GunSystems : MonoBehaviour
             }
         }
         else
-            Debug.Log($"Gun {x} does not exist on gunList");
+            Debug.Log($"Gun {index} does not exist on gunList");
 
         //UI
         ammoTextHUD.text = $"{currentGun.GetComponent<GunInstance>().ammo}/{maxAmmo}";
     }
-    public void ChangeGun(int x)
+    public void ChangeGun(int index)
     {
         //cancel reload
         CancelInvoke("ReloadEnd");
         reloading = false;
 
         //deactivate all guns
-        currentGun = ownedGuns[x];
-        currentGunNum = x;
+        currentGun = ownedGuns[index];
+        currentGunNum = index;
         for (int i = 0; i < ownedGuns.Length; i++)
         {
             ownedGuns[i].SetActive(false);
         }
         //activate and reassign gun stats
-        ownedGuns[x].SetActive(true);
+        ownedGuns[index].SetActive(true);
 
         gunInstance = currentGun.GetComponent<GunInstance>();
 
@@ -221,16 +221,16 @@ public class GunSystems : MonoBehaviour
         }
     }
     /// <summary>
-    /// Refills every owned gun. The HUD text updates only when x is not zero.
+    /// Refills every owned gun. The HUD text updates only when round is not zero.
     /// </summary>
-    public void ReloadAll(int x)
+    public void ReloadAll(int round)
     {
         for (int i = 0; i < ownedGuns.Length; i++)
         {
             ownedGuns[i].GetComponent<GunInstance>().ammo = ownedGuns[i].GetComponent<GunInstance>().maxAmmo;
         }
 
-        if (x != 0)
+        if (round != 0)
             ammoTextHUD.text = $"{currentGun.GetComponent<GunInstance>().ammo}/{maxAmmo}";
     }
 }
