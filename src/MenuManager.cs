@@ -26,17 +26,17 @@ public class MenuManager : MonoBehaviour
     /// <summary>
     /// Turns on only the given canvas and turns off every other one.
     /// </summary>
-    public void SwitchMenu(GameObject x)
+    public void SwitchMenu(GameObject menu)
     {
-        foreach(GameObject i in canvasses)
+        foreach(GameObject canvas in canvasses)
         {
-            if (i != x)
+            if (canvas != menu)
             {
-                i.SetActive(false);
+                canvas.SetActive(false);
             }
             else
             {
-                i.SetActive(true);
+                canvas.SetActive(true);
             }
         }
     }
@@ -44,16 +44,16 @@ public class MenuManager : MonoBehaviour
     /// <summary>
     /// These write to exposed mixer parameters by name, so the names must match the mixer asset.
     /// </summary>
-    public void UpdateMainVolume(float x)
+    public void UpdateMainVolume(float volume)
     {
-        mainVolumeMixer.SetFloat("MainVolume", x);
+        mainVolumeMixer.SetFloat("MainVolume", volume);
     }
-    public void UpdateMusicVolume(float x)
+    public void UpdateMusicVolume(float volume)
     {
-        mainVolumeMixer.SetFloat("MusicVolume", x);
+        mainVolumeMixer.SetFloat("MusicVolume", volume);
     }
-    public void UpdateWeaponsVolume(float x)
+    public void UpdateWeaponsVolume(float volume)
     {
-        mainVolumeMixer.SetFloat("WeaponsVolume", x);
+        mainVolumeMixer.SetFloat("WeaponsVolume", volume);
     }
 }
