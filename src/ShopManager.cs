@@ -25,14 +25,14 @@ public class ShopManager : MonoBehaviour
         ChangeShopItems();
     }
 
-    public void ItemButtonClick(int x)
+    public void ItemButtonClick(int index)
     {
-        var colliderButton = buttons[x].GetComponent<ShopItemDisplay>();
+        var itemDisplay = buttons[index].GetComponent<ShopItemDisplay>();
 
-        if (colliderButton.fullCost <= statManager.coinCount)
+        if (itemDisplay.fullCost <= statManager.coinCount)
         {
             //remove gold if enough
-            statManager.ChangeCoin(-colliderButton.fullCost);
+            statManager.ChangeCoin(-itemDisplay.fullCost);
 
             //random saying for successful purchase
             speech.text = thingsToSayAfter[Random.Range(0, thingsToSayAfter.Length)];
@@ -42,7 +42,7 @@ public class ShopManager : MonoBehaviour
             // If several owned guns share the name, the last one matches.
             for (int i = 0; i < statManager.gunSystems.ownedGuns.Length; i++)
             {
-                if (statManager.gunSystems.ownedGuns[i].GetComponent<GunInstance>().gunName == colliderButton.gunName)
+                if (statManager.gunSystems.ownedGuns[i].GetComponent<GunInstance>().gunName == itemDisplay.gunName)
                 {
                     currentOwnedGun = statManager.gunSystems.ownedGuns[i];
                 }
@@ -52,24 +52,24 @@ public class ShopManager : MonoBehaviour
             {
                 //checks effects apply to gun
                 var currentOwnedGunInstance = currentOwnedGun.GetComponent<GunInstance>();
-                switch (colliderButton.effect)
+                switch (itemDisplay.effect)
                 {
                     case "maxAmmo":
-                        currentOwnedGunInstance.maxAmmo = currentOwnedGunInstance.maxAmmo + (int)colliderButton.quantity;
+                        currentOwnedGunInstance.maxAmmo = currentOwnedGunInstance.maxAmmo + (int)itemDisplay.quantity;
                         break;
 
                     case "reloadSpeed":
                         // reloadSpeed, shotDelay and damage are multiplied by quantity, so a value
                         // below 1 lowers them. maxAmmo adds quantity, cut down to an integer.
-                        currentOwnedGunInstance.reloadSpeed = currentOwnedGunInstance.reloadSpeed * colliderButton.quantity;
+                        currentOwnedGunInstance.reloadSpeed = currentOwnedGunInstance.reloadSpeed * itemDisplay.quantity;
                         break;
 
                     case "shootSpeed":
-                        currentOwnedGunInstance.shotDelay = currentOwnedGunInstance.shotDelay * colliderButton.quantity;
+                        currentOwnedGunInstance.shotDelay = currentOwnedGunInstance.shotDelay * itemDisplay.quantity;
                         break;
 
                     case "damage":
-                        currentOwnedGunInstance.damage = currentOwnedGunInstance.damage * colliderButton.quantity;
+                        currentOwnedGunInstance.damage = currentOwnedGunInstance.damage * itemDisplay.quantity;
                         break;
                 }
             }
@@ -92,10 +92,10 @@ public class ShopManager : MonoBehaviour
 
         for (int i = 0; i < buttons.Length; i++)
         {
-            int x = Random.Range(0, unlockedShopItemsSubtract.Length);
-            buttons[i].GetComponent<ShopItemDisplay>().shopItems = unlockedShopItemsSubtract[x];
+            int pick = Random.Range(0, unlockedShopItemsSubtract.Length);
+            buttons[i].GetComponent<ShopItemDisplay>().shopItems = unlockedShopItemsSubtract[pick];
             // Swap-remove: the last item fills the slot just used, then the array shrinks by one.
-            unlockedShopItemsSubtract[x] = unlockedShopItemsSubtract[unlockedShopItemsSubtract.Length - 1]; //remove current used number
+            unlockedShopItemsSubtract[pick] = unlockedShopItemsSubtract[unlockedShopItemsSubtract.Length - 1]; //remove current used number
             System.Array.Resize<ShopItems>(ref unlockedShopItemsSubtract, unlockedShopItemsSubtract.Length - 1);
         }
 
